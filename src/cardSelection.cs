@@ -48,6 +48,7 @@ public class cardSelection : MonoBehaviour
 	public virtual void  Start () 
 	{
 		Time.timeScale = 1;
+		lastRealtimeSinceStartup = Time.realtimeSinceStartup;
 		// An orthographic camera shows twice orthographicSize vertically. The background is scaled
 		// to that height and to the aspect-ratio width so it fills the screen.
 		height = Camera.main.orthographicSize * 2.0f;
@@ -271,9 +272,9 @@ public class cardSelection : MonoBehaviour
 
 	public virtual void  appIdle () 
 	{
-		// Quits after 480 s in one scene load. Time.timeSinceLevelLoad follows timeScale, so this
-		// clock also stops while the game is frozen.
-		if( Time.timeSinceLevelLoad >= 480 )
+		// Quits 480 s after Start in one scene load. Time.realtimeSinceStartup ignores timeScale, so
+		// this clock runs on while the game is frozen at its end.
+		if( Time.realtimeSinceStartup - lastRealtimeSinceStartup >= 480 )
 		{
 			Debug.Log("app quit");
 			Application.Quit();

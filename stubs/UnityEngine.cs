@@ -195,6 +195,7 @@ namespace UnityEngine
 		internal static double level, real;
 		public static float timeScale = 1;
 		public static float timeSinceLevelLoad => (float)level;
+		public static float realtimeSinceStartup => (float)real;
 	}
 
 	public enum RuntimePlatform { LinuxPlayer, Android, IPhonePlayer }

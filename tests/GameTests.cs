@@ -141,6 +141,15 @@ public class GameTests
 	}
 
 	[Fact]
+	public void IdleGameQuitsAfter480sEvenOnceOver()
+	{
+		MatchGame.Do("wait 479.5");
+		Assert.True(Application.isPlaying && Time.timeScale == 0);
+		MatchGame.Do("wait 1");
+		Assert.Equal((false, 1), (Application.isPlaying, Count("app quit")));
+	}
+
+	[Fact]
 	public void PhoneKeysQuitOnPhonesOnly()
 	{
 		foreach (var platform in new[] { RuntimePlatform.Android, RuntimePlatform.IPhonePlayer, RuntimePlatform.LinuxPlayer })
