@@ -116,7 +116,8 @@ namespace UnityEngine
 	{
 		internal List<Transform> children = new();
 		internal Transform up;
-		public Vector3 localPosition, localScale;
+		internal Vector3 localPosition;
+		public Vector3 localScale;
 
 		public Transform parent
 		{
@@ -307,13 +308,13 @@ namespace UnityEngine
 	}
 
 	public class AnimationClip { public float length; }
-	public class AnimationState { public AnimationClip clip; public float length => clip.length; }
+	public class AnimationState { public float length; }
 
 	public class Animation : Component
 	{
 		Dictionary<string, AnimationClip> clips = new();
 		public AnimationClip clip;
-		public AnimationState this[string name] => new AnimationState { clip = clips[name] };
+		public AnimationState this[string name] => new AnimationState { length = clips[name].length };
 		public void AddClip(AnimationClip clip, string newName) { clips[newName] = clip; this.clip ??= clip; }
 		public void Play(string animation) => Debug.Log($"{gameObject.name} plays {animation} at {transform.position}");
 	}
