@@ -224,9 +224,8 @@ public class cardSelection : MonoBehaviour
 				}
 			}
 			time();
-			// Tested with equality, so the loss only triggers on the frame when the truncated time
-			// reads exactly 0.
-			if( timeLeft == 0 )
+			// Tested with <= 0, as the clock can pass zero while Main waits on a compare.
+			if( timeLeft <= 0 )
 			{
 				yield return StartCoroutine(gameLost());
 				break;
@@ -237,7 +236,7 @@ public class cardSelection : MonoBehaviour
 
 	public virtual void  Update () 
 	{
-		if( timeLeft == 0 || cardsLeft == 0 )
+		if( timeLeft <= 0 || cardsLeft == 0 )
 		{
 			bgMusic.Stop();
 			scrollAnimation.SetActive(true);

@@ -127,6 +127,15 @@ public class GameTests
 		MatchGame.Do("wait 1.2");
 		Assert.True(Game.loseGUI.gameObject.activeSelf && Game.loseMusic.isPlaying && Game.scrollAnimation.activeSelf);
 		Assert.Equal(0, Time.timeScale);
+		// With flips of 1 s, the clock passes zero while a wrong pick is compared.
+		MatchGame.Load();
+		MatchGame.Do("wait 98.9");
+		var faces = Cards().GroupBy(c => c.name).ToArray();
+		foreach (var card in Cards()) card.animation.clip.length = 1;
+		Click(faces[0].First());
+		Click(faces[1].First());
+		MatchGame.Do("wait 3");
+		Assert.True(Game.loseGUI.gameObject.activeSelf && Game.scrollAnimation.activeSelf);
 	}
 
 	[Fact]
