@@ -85,7 +85,7 @@ public class cardSelection : MonoBehaviour
 	{
 		// Truncates to whole seconds. Example: with 100 total and 37.6 s elapsed, 62 is shown.
 		timeLeft = ((int)(timeTotal - Time.timeSinceLevelLoad));
-		((GUIText)timeGUI).text = (string.Empty + timeLeft);
+		timeGUI.text = (string.Empty + timeLeft);
 		return timeLeft;
 	}
 
@@ -95,7 +95,7 @@ public class cardSelection : MonoBehaviour
 	/// </summary>
 	public virtual IEnumerator revealCardOne () 
 	{
-		matchOne = ((Transform)hit.transform).gameObject;
+		matchOne = hit.transform.gameObject;
 		findShadowPlane = matchOne.transform.parent.gameObject.GetComponentsInChildren(typeof(Transform)) ;
 		IEnumerator enumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(findShadowPlane);
 		while( enumerator.MoveNext() )
@@ -118,7 +118,7 @@ public class cardSelection : MonoBehaviour
 
 	public virtual IEnumerator revealCardTwo () 
 	{
-		matchTwo = ((Transform)hit.transform).gameObject;
+		matchTwo = hit.transform.gameObject;
 		findShadowPlane = matchTwo.transform.parent.gameObject.GetComponentsInChildren(typeof(Transform)) ;
 		IEnumerator enumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(findShadowPlane);
 		while( enumerator.MoveNext() )
@@ -142,7 +142,7 @@ public class cardSelection : MonoBehaviour
 		matchTwo.animation.Play("reveal");
 		yield return new WaitForSeconds(0.2f);
 		thisShadowPlaneTwo.renderer.enabled = false;
-		yield return new WaitForSeconds(((Transform)hit.transform).gameObject.animation.clip.length);
+		yield return new WaitForSeconds(hit.transform.gameObject.animation.clip.length);
 		// Pairs are detected by GameObject name. Clones of the same template share a name, such as
 		// "X(Clone)".
 		if( matchOne.name == matchTwo.name )
@@ -179,26 +179,26 @@ public class cardSelection : MonoBehaviour
 
 	public virtual IEnumerator gameWon () 
 	{
-		((Component)winGUI).gameObject.SetActive(true);
+		winGUI.gameObject.SetActive(true);
 		matchSound.pitch = 0.5f;
 		matchSound.Play();
 		winMusic.Play();
-		yield return new WaitForSeconds((float)3);
+		yield return new WaitForSeconds(3);
 		Destroy(this);
 	}
 
 	public virtual IEnumerator gameLost () 
 	{
-		((Component)loseGUI).gameObject.SetActive(true);
+		loseGUI.gameObject.SetActive(true);
 		loseMusic.Play();
-		yield return new WaitForSeconds((float)3);
+		yield return new WaitForSeconds(3);
 		Destroy(this);
 	}
 
 	public virtual void  playAgain () 
 	{
 		Ray r = Camera.main.ScreenPointToRay(Input.mousePosition);
-		if( Input.GetMouseButtonDown(0) && Physics.Raycast(r, out  hit, (float)100) )
+		if( Input.GetMouseButtonDown(0) && Physics.Raycast(r, out  hit, 100) )
 		{
 			Gameover();
 		}
@@ -209,7 +209,7 @@ public class cardSelection : MonoBehaviour
 		while( true )
 		{
 			Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
-			if( Input.GetMouseButtonDown(0) && Physics.Raycast(ray, out  hit, (float)100) )
+			if( Input.GetMouseButtonDown(0) && Physics.Raycast(ray, out  hit, 100) )
 			{
 				if( !matchOne )
 				{
