@@ -45,9 +45,7 @@ public class cardGenerator : MonoBehaviour
 			// Integer division sends slots 0 and 1 to template 0, slots 2 and 3 to template 1, and
 			// so on, which makes each pair.
 			object cardTemplate = uniqueCard[locationIndex / 2];
-			if( !(cardTemplate is UnityEngine.Object) ) cardTemplate = Boo.Lang.Runtime.RuntimeServices.Coerce(cardTemplate, typeof(UnityEngine.Object));
 			object cardClone = Instantiate(((UnityEngine.Object)cardTemplate), new Vector3(0, 0, 0), Quaternion.identity);
-			if( !(cardClone is GameObject) ) cardClone = Boo.Lang.Runtime.RuntimeServices.Coerce(cardClone, typeof(GameObject));
 			GameObject card = (GameObject)cardClone;
 			GameObject shadow = ((GameObject)Instantiate(shadowPlane, new Vector3(0, -0.05f, 0), Quaternion.identity));
 			GameObject cardParent = ((GameObject)Instantiate(parentObject, new Vector3(0, 0, 0), Quaternion.identity));

@@ -97,16 +97,11 @@ public class cardSelection : MonoBehaviour
 	{
 		matchOne = hit.transform.gameObject;
 		findShadowPlane = matchOne.transform.parent.gameObject.GetComponentsInChildren(typeof(Transform)) ;
-		IEnumerator enumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(findShadowPlane);
-		while( enumerator.MoveNext() )
+		foreach( Transform shadowPlane in (IEnumerable)findShadowPlane )
 		{
-			object current = enumerator.Current;
-			if( !(current is Transform) ) current = Boo.Lang.Runtime.RuntimeServices.Coerce(current, typeof(Transform));
-			Transform shadowPlane = (Transform)current;
-			if( ((GameObject)((Transform)shadowPlane).gameObject).name == "shadowPlane(Clone)" )
+			if( shadowPlane.gameObject.name == "shadowPlane(Clone)" )
 			{
-				thisShadowPlaneOne = ((Transform)shadowPlane).gameObject;
-				UnityScript.Lang.UnityRuntimeServices.Update(enumerator, shadowPlane);
+				thisShadowPlaneOne = shadowPlane.gameObject;
 			}
 		}
 		matchOne.animation.Play("reveal");
@@ -120,16 +115,11 @@ public class cardSelection : MonoBehaviour
 	{
 		matchTwo = hit.transform.gameObject;
 		findShadowPlane = matchTwo.transform.parent.gameObject.GetComponentsInChildren(typeof(Transform)) ;
-		IEnumerator enumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(findShadowPlane);
-		while( enumerator.MoveNext() )
+		foreach( Transform shadowPlane in (IEnumerable)findShadowPlane )
 		{
-			object current = enumerator.Current;
-			if( !(current is Transform) ) current = Boo.Lang.Runtime.RuntimeServices.Coerce(current, typeof(Transform));
-			Transform shadowPlane = (Transform)current;
-			if( ((GameObject)((Transform)shadowPlane).gameObject).name == "shadowPlane(Clone)" )
+			if( shadowPlane.gameObject.name == "shadowPlane(Clone)" )
 			{
-				thisShadowPlaneTwo = ((Transform)shadowPlane).gameObject;
-				UnityScript.Lang.UnityRuntimeServices.Update(enumerator, shadowPlane);
+				thisShadowPlaneTwo = shadowPlane.gameObject;
 			}
 		}
 		matchTwo.animation.Play("reveal");
